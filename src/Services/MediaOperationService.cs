@@ -61,6 +61,11 @@ namespace AudioSeparation.Desktop.Services
             return true;
         }
 
+        public async Task<IMediaAnalysis> MediaAnalyseAsync(string sourceFilePath)
+        {
+            return await FFProbe.AnalyseAsync(sourceFilePath);
+        }
+
         public void Dispose()
         {
             // Stops every job still registered.
