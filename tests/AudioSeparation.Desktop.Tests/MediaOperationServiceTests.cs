@@ -1,6 +1,5 @@
 using AudioSeparation.Desktop.Interfaces;
 using AudioSeparation.Desktop.ViewModels;
-using FFMpegCore;
 using GalaSoft.MvvmLight.Ioc;
 using Instances;
 using System;
