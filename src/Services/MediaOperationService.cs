@@ -2,7 +2,7 @@ using AudioSeparation.Desktop.Interfaces;
 using FFMpegCore;
 using Instances;
 using System;
-using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.Threading.Tasks;
 
 namespace AudioSeparation.Desktop.Services
@@ -12,9 +12,10 @@ namespace AudioSeparation.Desktop.Services
 
         /// <summary>
         /// Holds each prepared ffmpeg job under its Guid, from creation until it finishes or is
-        /// cancelled.
+        /// cancelled. Concurrent, since a job ends on a pool thread while Cancel, Dispose and new
+        /// jobs come from the caller's.
         /// </summary>
-        private Dictionary<Guid, FFMpegArgumentProcessor> ProcessTaskFactory = new Dictionary<Guid, FFMpegArgumentProcessor>();
+        private ConcurrentDictionary<Guid, FFMpegArgumentProcessor> ProcessTaskFactory = new ConcurrentDictionary<Guid, FFMpegArgumentProcessor>();
 
         public MediaOperationService()
         {
@@ -24,7 +25,7 @@ namespace AudioSeparation.Desktop.Services
         {
             var guid = Guid.NewGuid();
             var processor = FFMpeg.ExtractAudioArguments(sourceFilePath, destinationFilePath);
-            this.ProcessTaskFactory.Add(guid, processor);
+            this.ProcessTaskFactory.TryAdd(guid, processor);
 
             return guid;
         }
@@ -33,12 +34,12 @@ namespace AudioSeparation.Desktop.Services
         {
             return await Task.Run(() =>
             {
-                if (this.ProcessTaskFactory.ContainsKey(guid))
+                if (this.ProcessTaskFactory.TryGetValue(guid, out var processor))
                 {
                     // Blocks a pool thread until ffmpeg exits. The entry is removed only
                     // afterwards, so Cancel can still find it mid-run.
-                    var result = this.ProcessTaskFactory[guid].ProcessSynchronously(true, outputAction);
-                    this.ProcessTaskFactory.Remove(guid);
+                    var result = processor.ProcessSynchronously(true, outputAction);
+                    this.ProcessTaskFactory.TryRemove(guid, out _);
                     return result;
                 }
 
@@ -49,14 +50,14 @@ namespace AudioSeparation.Desktop.Services
 
         public bool Cancel(Guid guid)
         {
-            if (this.ProcessTaskFactory.ContainsKey(guid))
+            if (this.ProcessTaskFactory.TryGetValue(guid, out var processor))
             {
                 // Stops a running job through the stop action FFMpegCore hands back, then forgets
                 // the entry.
-                this.ProcessTaskFactory[guid].CancellableThrough(out var stopAction);
+                processor.CancellableThrough(out var stopAction);
                 stopAction?.Invoke();
 
-                this.ProcessTaskFactory.Remove(guid);
+                this.ProcessTaskFactory.TryRemove(guid, out _);
             }
             return true;
         }

@@ -44,9 +44,9 @@ namespace AudioSeparation.Desktop.Services {
         public string Language {
             get => CurrentLanguageItem?.RegionCode ?? "";
             set {
-                // Only the part before the first hyphen is kept, e.g. "en-US" becomes "en". A null
-                // value throws here.
-                if (value.Contains('-')) {
+                // A listed code is kept whole; of any other only the part before the first hyphen
+                // is kept, e.g. "en-GB" becomes "en". A null value throws here.
+                if (value.Contains('-') && LanguageList.Any(item => item.RegionCode.Equals(value)) is false) {
                     value = value.Split('-').First();
 				}
                 LanguagePropertyChangedEventHandler?.Invoke(null, (true, value));
@@ -204,14 +204,16 @@ namespace AudioSeparation.Desktop.Services {
 		/// previous text.
 		/// </summary>
 		private async Task UpdateProductObservableCollectionAsync() {
+            // Read once, so a language change during the run cannot mix the key and the entries.
+            var language = Language;
             var task = Task.Run(() => {
 
                 foreach(ProductModel item in ProductObservableCollection) {
                     // Language returns the full RegionCode, so the dictionary keys must use that
                     // same form. A product with a null dictionary throws here inside the task.
-                    if(item.MultiLanguageDictionary.ContainsKey(Language)) {
-                        item.DisplayName = item.MultiLanguageDictionary[Language].DisplayName;
-                        item.Description = item.MultiLanguageDictionary[Language].Description;
+                    if(item.MultiLanguageDictionary.ContainsKey(language)) {
+                        item.DisplayName = item.MultiLanguageDictionary[language].DisplayName;
+                        item.Description = item.MultiLanguageDictionary[language].Description;
                     }
                 }
                 // Raised from the thread-pool thread, not the UI thread.

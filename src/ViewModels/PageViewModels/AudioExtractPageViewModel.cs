@@ -131,9 +131,18 @@ namespace AudioSeparation.Desktop.ViewModels.PageViewModels
 
         private async Task OnSourceFileFullPathPropertyChangedAsync()
         {
+            // Cleared first, so a failed or unfinished analysis never leaves the previous file's.
+            CurrentMediaInformation = null;
             if (!string.IsNullOrWhiteSpace(SourceFileFullPathText))
             {
-                CurrentMediaInformation = await _mediaOperationService.MediaAnalyseAsync(SourceFileFullPathText);
+                try
+                {
+                    CurrentMediaInformation = await _mediaOperationService.MediaAnalyseAsync(SourceFileFullPathText);
+                }
+                catch (Exception)
+                {
+                    // An unreadable file keeps no information; extracting it reports ffmpeg's error.
+                }
                 await Task.Run(() =>
                 {
                     var fileInfo = new FileInfo(SourceFileFullPathText);
@@ -172,13 +181,13 @@ namespace AudioSeparation.Desktop.ViewModels.PageViewModels
                 return;
             }
 
-            if (!Directory.Exists(TargetFilePathText))
-            {
-                Directory.CreateDirectory(TargetFilePathText);
-            }
-
             try
             {
+                if (!Directory.Exists(TargetFilePathText))
+                {
+                    Directory.CreateDirectory(TargetFilePathText);
+                }
+
                 // Cleared before starting so a cancel from an earlier run does not mark this one.
                 this._isCannel = false;
                 this._currentGuid =  _mediaOperationService.ExtractAudioFFMpegArgumentProcessor(
@@ -204,11 +213,13 @@ namespace AudioSeparation.Desktop.ViewModels.PageViewModels
                     Messenger.Default.Send((MessageType.ErrorMessage, DialogHostTipText));
                 }
             }
-            catch (Exception)
+            catch (Exception exception)
             {
-                // Any exception during setup or processing is reported with the same
-                // missing-audio-stream text.
-                DialogHostTipText = Application.Current.FindResource("AudioExtractPage_Dialog_Text_NoAudioStream").ToString();
+                // The missing-audio-stream text where the analysis found no audio stream; any other
+                // failure during setup or processing shows its own message.
+                DialogHostTipText = CurrentMediaInformation?.AudioStreams.Count == 0
+                    ? Application.Current.FindResource("AudioExtractPage_Dialog_Text_NoAudioStream").ToString()
+                    : exception.Message;
                 Messenger.Default.Send((MessageType.ErrorMessage, DialogHostTipText));
             }
         }
@@ -225,7 +236,8 @@ namespace AudioSeparation.Desktop.ViewModels.PageViewModels
             var regex = new Regex(@"^size\s*=\s*(?<size>\d*\.?\d+kB)\s*time\s*=\s*(?<time>(?<time_hour>[0-9]{2}):(?<time_minutes>[0-9]{2}):(?<time_seconds>[0-9]{2}).(?<time_milliseconds>[0-9]{2}))\s*bitrate\s*=\s*(?<bitrate>\d*\.?\d+kbits\s*\/\s*s)\s*speed\s*=\s*(?<speed>\d*\.?\d+x)\s*$");
             var match = regex.Match(msg.Item2);
 
-            if (match.Groups["time"].Success)
+            // Without an analysis there is no duration to measure against.
+            if (match.Groups["time"].Success && _currentMediaAnalysis != null)
             {
                 //获取转换进度
                 var exportFinishTime = Int32.Parse(match.Groups["time_hour"].Value) * 1000 * 60 * 60
