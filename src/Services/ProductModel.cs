@@ -19,7 +19,7 @@ namespace AudioSeparation.Desktop.Services {
         [JsonProperty("ProductHyperLink")]
         public string ProductHyperLink { get; set; }
 
-        #region Branch1 MultiLanguage
+        #region MultiLanguage
         public string DisplayName {
             get => _displayName;
             set {
@@ -46,7 +46,7 @@ namespace AudioSeparation.Desktop.Services {
         public Dictionary<string, ProductInformationModel> MultiLanguageDictionary { get; set; }
         #endregion
 
-        #region Branch2 UI
+        #region UI
         [JsonProperty("ThumbBase64")]
         public string ThumbBase64 { get; set; }
 
