@@ -105,7 +105,7 @@ namespace AudioSeparation.Desktop.Services {
                 if(e.isDefault) {
                     // Substring match, so a stripped code like "en" selects the first listed item
                     // whose code contains it.
-                    _currentLanguageItem = LanguageList.FirstOrDefault(item => item.RegionCode.Contains(e.regionCode)) ?? null;
+                    _currentLanguageItem = LanguageList.FirstOrDefault(item => item.RegionCode.Contains(e.regionCode));
                 }
 
                 if(CurrentLanguageItem is null) {
@@ -206,7 +206,7 @@ namespace AudioSeparation.Desktop.Services {
 		private async Task UpdateProductObservableCollectionAsync() {
             // Read once, so a language change during the run cannot mix the key and the entries.
             var language = Language;
-            var task = Task.Run(() => {
+            await Task.Run(() => {
 
                 foreach(ProductModel item in ProductObservableCollection) {
                     // Language returns the full RegionCode, so the dictionary keys must use that
@@ -219,8 +219,6 @@ namespace AudioSeparation.Desktop.Services {
                 // Raised from the thread-pool thread, not the UI thread.
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(ProductObservableCollection)));
             });
-
-			await task;
 		}
 
 		#endregion
