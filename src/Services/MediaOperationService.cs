@@ -15,7 +15,7 @@ namespace AudioSeparation.Desktop.Services
         /// cancelled. Concurrent, since a job ends on a pool thread while Cancel, Dispose and new
         /// jobs come from the caller's.
         /// </summary>
-        private ConcurrentDictionary<Guid, FFMpegArgumentProcessor> ProcessTaskFactory = new ConcurrentDictionary<Guid, FFMpegArgumentProcessor>();
+        private ConcurrentDictionary<Guid, FFMpegArgumentProcessor> Processors = new ConcurrentDictionary<Guid, FFMpegArgumentProcessor>();
 
         public MediaOperationService()
         {
@@ -25,7 +25,7 @@ namespace AudioSeparation.Desktop.Services
         {
             var guid = Guid.NewGuid();
             var processor = FFMpeg.ExtractAudioArguments(sourceFilePath, destinationFilePath);
-            this.ProcessTaskFactory.TryAdd(guid, processor);
+            this.Processors.TryAdd(guid, processor);
 
             return guid;
         }
@@ -34,12 +34,12 @@ namespace AudioSeparation.Desktop.Services
         {
             return await Task.Run(() =>
             {
-                if (this.ProcessTaskFactory.TryGetValue(guid, out var processor))
+                if (this.Processors.TryGetValue(guid, out var processor))
                 {
                     // Blocks a pool thread until ffmpeg exits. The entry is removed only
                     // afterwards, so Cancel can still find it mid-run.
                     var result = processor.ProcessSynchronously(true, outputAction);
-                    this.ProcessTaskFactory.TryRemove(guid, out _);
+                    this.Processors.TryRemove(guid, out _);
                     return result;
                 }
 
@@ -50,14 +50,14 @@ namespace AudioSeparation.Desktop.Services
 
         public bool Cancel(Guid guid)
         {
-            if (this.ProcessTaskFactory.TryGetValue(guid, out var processor))
+            if (this.Processors.TryGetValue(guid, out var processor))
             {
                 // Stops a running job through the stop action FFMpegCore hands back, then forgets
                 // the entry.
                 processor.CancellableThrough(out var stopAction);
                 stopAction?.Invoke();
 
-                this.ProcessTaskFactory.TryRemove(guid, out _);
+                this.Processors.TryRemove(guid, out _);
             }
             return true;
         }
@@ -70,13 +70,13 @@ namespace AudioSeparation.Desktop.Services
         public void Dispose()
         {
             // Stops every job still registered.
-            foreach (var item in this.ProcessTaskFactory)
+            foreach (var item in this.Processors)
             {
                 item.Value.CancellableThrough(out var action);
                 action?.Invoke();
             }
 
-            this.ProcessTaskFactory.Clear();
+            this.Processors.Clear();
         }
     }
 }
